@@ -32,7 +32,7 @@ public class LanguagesText : MonoBehaviour {
             Text.text = textText;
         }
     }
-    private void initialize()
+    private static void initialize()
     {
         if(languages == null)
         {
@@ -65,7 +65,7 @@ public class LanguagesText : MonoBehaviour {
         string result = null;
         if (LanguagesText.languages == null)
         {
-            LanguagesText.languages = LoadLanguageXML();
+            initialize();
         }
         if (LanguagesText.languages.ContainsKey(key))
         {

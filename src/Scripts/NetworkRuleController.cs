@@ -14,6 +14,7 @@ public class NetworkRuleController : RuleController
     public InputField InputFieldUsernickName;
     public Text Versus;
     public Text SameNickname;
+    public string ApiUrl = "http://203.0.113.10/api/othello/";
 
     public override void Start()
     {
@@ -23,7 +24,7 @@ public class NetworkRuleController : RuleController
         {
             httpServer = base.gameObject.AddComponent<HttpServer>();
         }
-        this.httpServer.POST("http://203.0.113.10/api/othello/login.php", this.makeParams(), delegate (string result)
+        this.httpServer.POST(this.ApiUrl + "login.php", this.makeParams(), delegate (string result)
         {
             JsonData jsonData = JsonMapper.ToObject(result);
             if ((int)jsonData["status"] == 200)
@@ -68,7 +69,7 @@ public class NetworkRuleController : RuleController
             HallTCPClient hallTCPClient = this.Connection.GetComponent<HallTCPClient>();
             hallTCPClient.ConnectionDelegate += delegate
             {
-                hallTCPClient.SendInfo(this.loginData.nickname, this.loginData.win, this.loginData.lose, this.loginData.grade, "en");
+                hallTCPClient.SendInfo(this.loginData.nickname, this.loginData.grade, this.loginData.win, this.loginData.lose, "en");
             };
             hallTCPClient.FightDelegate += delegate (FightData fightData)
             {
@@ -87,7 +88,7 @@ public class NetworkRuleController : RuleController
     {
         Dictionary<string, string> paramsText = this.makeParams();
         paramsText["nickname"] = InputFieldUsernickName.text;
-        this.httpServer.POST("http://203.0.113.10/api/othello/update_nickname.php", paramsText, delegate (string result)
+        this.httpServer.POST(this.ApiUrl + "update_nickname.php", paramsText, delegate (string result)
         {
             JsonData jsonData = JsonMapper.ToObject(result);
             if ((int)jsonData["status"] == 200)
@@ -223,7 +224,7 @@ public class NetworkRuleController : RuleController
     {
         Dictionary<string, string> paramsText = this.makeParams();
         paramsText.Add("versus", versus);
-        this.httpServer.POST("http://203.0.113.10/api/othello/versus.php", paramsText, null);
+        this.httpServer.POST(this.ApiUrl + "versus.php", paramsText, null);
     }
     private void NetworkGameSetart(int color, FightData data, NetworkPlayerClient networkPlayerClient)
     {

@@ -30,6 +30,8 @@ public class HallTCPClient : TCPClient
 	public const string HALL_IP = "203.0.113.10";
 	public const int HALL_PORT = 9999;
 	public const int COMMEND_FIGHT = 1;
+	public string HallIp = HALL_IP;
+	public int HallPort = HALL_PORT;
 
 	public delegate void FightHandler(FightData fightData);
 	public FightHandler FightDelegate = delegate(FightData fightData) {};
@@ -39,7 +41,7 @@ public class HallTCPClient : TCPClient
 	void Start () {
 		ConnectionDelegate += Connection;
 		DisConnectionDelegate += DisConnection;
-		StartConnect (HALL_IP, HALL_PORT);
+		StartConnect (HallIp, HallPort);
 	}
 	
 	public void Connection() {

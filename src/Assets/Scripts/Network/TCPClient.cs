@@ -51,13 +51,18 @@ public class TCPClient : MonoBehaviour
 	}
 	
 	void EndConnect(IAsyncResult iar) {
-		m_clientSocket.EndConnect(iar);
-		m_clientSocket.NoDelay = true;
-		connectState = ConnectionState.Connected;
+		try {
+			m_clientSocket.EndConnect(iar);
+			m_clientSocket.NoDelay = true;
+			connectState = ConnectionState.Connected;
 		
-		ConnectionDelegate();
-		BeginReceiveData();
-		Debug.Log ("Connected");
+			ConnectionDelegate();
+			BeginReceiveData();
+			Debug.Log ("Connected");
+		}
+		catch (Exception e) {
+			Debug.LogError(string.Format("Client exception on endconnect: {0}", e.Message));
+		}
 	}
 	
 	void BeginReceiveData() {
@@ -65,14 +70,19 @@ public class TCPClient : MonoBehaviour
 	}
 	
 	void EndReceiveData(IAsyncResult iar) {
-		int numBytesRecv = m_clientSocket.EndReceive(iar);
-		Debug.Log ("EndReceiveData");
-		if (numBytesRecv > 0) {
-			ProcessData(numBytesRecv);
-			BeginReceiveData();
-		} else { //no error, but gracefully shutdown connection by remote host
-			connectState = ConnectionState.NotConnected;
-			DisConnectionDelegate();
+		try {
+			int numBytesRecv = m_clientSocket.EndReceive(iar);
+			Debug.Log ("EndReceiveData");
+			if (numBytesRecv > 0) {
+				ProcessData(numBytesRecv);
+				BeginReceiveData();
+			} else { //no error, but gracefully shutdown connection by remote host
+				connectState = ConnectionState.NotConnected;
+				DisConnectionDelegate();
+			}
+		}
+		catch (Exception e) {
+			Debug.LogError(string.Format("Client exception on endreceive: {0}", e.Message));
 		}
 	}
 	
@@ -106,11 +116,16 @@ public class TCPClient : MonoBehaviour
 	}
 	
 	void EndSend(IAsyncResult iar) {
-		// Data has been sent-- do housekeeping
-		m_clientSocket.EndSend(iar);
-		byte[] clearBuffer = iar.AsyncState as byte[]; 
-		Array.Clear(clearBuffer, 0, clearBuffer.Length);
-		clearBuffer = null;
+		try {
+			// Data has been sent-- do housekeeping
+			m_clientSocket.EndSend(iar);
+			byte[] clearBuffer = iar.AsyncState as byte[]; 
+			Array.Clear(clearBuffer, 0, clearBuffer.Length);
+			clearBuffer = null;
+		}
+		catch (Exception e) {
+			Debug.LogError(string.Format("Client exception on endsend: {0}", e.Message));
+		}
 	}
 	
 	public void OnDestroy() {

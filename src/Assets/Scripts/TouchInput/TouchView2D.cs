@@ -29,7 +29,7 @@ namespace TouchInput {
 			if (Input.GetKeyDown(KeyCode.Mouse0) && Input.GetMouseButtonDown(0) && checkMouseHit()) {
 				Debug.Log ("TouchDown");
 				TouchDown (GetTouchPosition());
-			}else if (Input.GetKeyUp(KeyCode.Mouse0) && Input.GetMouseButtonUp(0)) {
+			}else if (Input.GetKeyUp(KeyCode.Mouse0) && Input.GetMouseButtonUp(0) && checkMouseHit()) {
 				TouchUp (GetTouchPosition());
 			}
 		}
