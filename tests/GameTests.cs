@@ -30,17 +30,19 @@ public class GameTests
 		return row;
 	}
 
-	// Taps the first hint while the user has one, else lets the game run, until the game is over.
-	internal static void PlayToTheEnd(Scene scene)
+	// Taps the first hint while the user has one, else lets the other side play, until the game is over.
+	internal static void PlayToTheEnd(Scene scene, Action otherTurn = null)
 	{
 		for (int step = 0; step < 400 && !scene.IsShown("GameOverPopup"); step++)
 		{
-			string command = "wait 0.5";
+			string command = null;
 			for (int square = 63; square >= 0; square--)
 			{
 				if (scene.Square(square % 8, square / 8) == "+") command = string.Format("tap {0} {1}", square % 8, square / 8);
 			}
-			scene.Execute(command);
+			if (command != null) scene.Execute(command);
+			else if (otherTurn != null) otherTurn();
+			else scene.Execute("wait 0.5");
 		}
 		Assert.True(scene.IsShown("GameOverPopup"));
 	}
