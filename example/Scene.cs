@@ -27,6 +27,7 @@ public class Scene
 
 		GameObject camera = Make("Main Camera", root);
 		camera.AddComponent<Camera>();
+		PlayerCameraController playerCameraController = camera.AddComponent<PlayerCameraController>();
 		camera.transform.localPosition = new Vector3(3.5f, 10f, -3.5f);
 		camera.transform.localRotation = Quaternion.Euler(90f, 0f, 0f);
 		Make("EventSystem", root).AddComponent<EventSystem>();
@@ -46,7 +47,7 @@ public class Scene
 		Rule.ChipPref = chip;
 		Rule.ConnectionPref = connection;
 		Rule.boardController = Board;
-		Rule.playerCameraController = Make("PlayerCamera", root).AddComponent<PlayerCameraController>();
+		Rule.playerCameraController = playerCameraController;
 		Rule.UI = ui;
 		Rule.ApiUrl = apiUrl;
 		Rule.PlayerContainerA = MakePlayerContainer("PlayerContainerA", ui);

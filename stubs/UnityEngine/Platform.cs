@@ -39,17 +39,11 @@ namespace UnityEngine
 		public const int NeverSleep = -1;
 	}
 
+	// There is no display here: the resolution asked for changes nothing.
 	public static class Screen
 	{
 		public static int sleepTimeout { get; set; }
-		public static int width { get; private set; }
-		public static int height { get; private set; }
-
-		public static void SetResolution(int width, int height, bool fullscreen)
-		{
-			Screen.width = width;
-			Screen.height = height;
-		}
+		public static void SetResolution(int width, int height, bool fullscreen) { }
 	}
 
 	public class TextAsset : Object
