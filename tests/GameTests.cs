@@ -89,7 +89,7 @@ public class GameTests
 		Assert.True(scene.IsShown("LevelPopup"));
 		scene.Execute("click " + level);
 		PlayToTheEnd(scene);
-		Player user = scene.Rule.PlayerContainerB.GetComponent<Player>() as UserPlayer ?? scene.Rule.PlayerContainerA.GetComponent<Player>();
+		Player user = scene.Rule.PlayerContainerA.GetComponent<UserPlayer>() ?? scene.Rule.PlayerContainerB.GetComponent<UserPlayer>();
 		int mine = user.GetBoardChipTypeLength();
 		int theirs = scene.Board.GetBoardChipTypeLength(Chip.GetReverseType(user.GetChipType()));
 		Assert.Contains(mine > theirs ? "You win" : mine < theirs ? "You lose" : "Tied", scene.Screen());

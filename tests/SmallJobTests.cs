@@ -28,12 +28,12 @@ public class SmallJobTests
 		string systemLang = Environment.GetEnvironmentVariable("LANG");
 		Environment.SetEnvironmentVariable("LANG", lang);
 		LanguagesText.languages = null;
+		Assert.Equal(versus, string.Format(LanguagesText.GetLanguages("versus"), 3, 4));
 		GameObject title = new GameObject("TiedTitle");
 		Text text = title.AddComponent<Text>();
 		title.AddComponent<LanguagesText>().Key = "tied";
 		Engine.RunFrame(0.1f);
 		Assert.Equal(tied, text.text);
-		Assert.Equal(versus, string.Format(LanguagesText.GetLanguages("versus"), 3, 4));
 		Environment.SetEnvironmentVariable("LANG", systemLang);
 		LanguagesText.languages = null;
 	}
