@@ -163,12 +163,17 @@ public class Scene
 	// The finger goes down, then up, on the square, through the camera and the ray cast.
 	void Tap(int x, int y)
 	{
-		Vector3 offset = Board.transform.Find(string.Format("Container{0}{1}", x, y)).position - Camera.main.transform.position;
+		Vector3 offset = FindSquare(x, y).position - Camera.main.transform.position;
 		Input.mousePosition = new Vector3(offset.x, offset.z, 0f);
 		Input.SetMouseButton(true);
 		Frame();
 		Input.SetMouseButton(false);
 		Frame();
+	}
+
+	Transform FindSquare(int x, int y)
+	{
+		return Board.transform.Find(string.Format("Container{0}{1}", x, y));
 	}
 
 	public bool IsShown(string popupName)
@@ -179,7 +184,7 @@ public class Scene
 	// B black, W white, + hint, . empty.
 	public string Square(int x, int y)
 	{
-		Transform square = Board.transform.Find(string.Format("Container{0}{1}", x, y));
+		Transform square = FindSquare(x, y);
 		Chip chip = square.GetComponent<Container>().GetChip();
 		if (chip != null)
 		{
