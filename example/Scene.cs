@@ -2,6 +2,7 @@
 // engine's frames, turns commands into taps and button presses, and tells what the screen shows.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using UnityEngine;
@@ -138,7 +139,9 @@ public class Scene
 		switch (words[0])
 		{
 			case "click":
-				typeof(NetworkRuleController).GetMethod(argument).Invoke(Rule, null);
+				MethodInfo method = typeof(NetworkRuleController).GetMethod(argument);
+				if (method == null) goto default;
+				method.Invoke(Rule, null);
 				break;
 			case "tap":
 				string[] xy = argument.Split(' ');

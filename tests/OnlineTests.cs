@@ -1,9 +1,11 @@
 extern alias server;
 using System;
 using System.Collections.Generic;
+using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
@@ -161,6 +163,8 @@ public class OnlineTests
 		opponent.Close();
 		WaitUntil(scene, () => scene.Screen().Contains("YouWinTitle: You win"));
 		Assert.Equal("1 wins 0 losses", scene.Rule.Versus.text);
+		scene.Execute("click GameRestart");
+		Assert.Equal("1 wins 0 losses", scene.Rule.Versus.text);
 	}
 
 	[Fact]
@@ -172,6 +176,30 @@ public class OnlineTests
 		Assert.Contains("YouLoseTitle: You lose", scene.Screen());
 		Assert.Equal("0 wins 1 losses", scene.Rule.Versus.text);
 		Assert.Equal(TCPServer.TCP_TO_CLIENT_GAME_RESTART_REQUST, opponent.Read()[0]);
+		scene.Execute("click GameRestart");
+		Assert.Equal("0 wins 1 losses", scene.Rule.Versus.text);
+	}
+
+	[Fact]
+	public void AClientIsNotConnectedWhenItsConnectionIsCutOrRefused()
+	{
+		TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+		listener.Start();
+		int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+		TCPClient client = new GameObject("Client").AddComponent<TCPClient>();
+		bool disconnected = false;
+		client.DisConnectionDelegate += delegate { disconnected = true; };
+		client.StartConnect("127.0.0.1", port);
+		Socket accepted = listener.AcceptSocket();
+		Assert.True(SpinWait.SpinUntil(() => client.connectState == TCPClient.ConnectionState.Connected, 5000));
+		accepted.LingerState = new LingerOption(true, 0);
+		accepted.Close();
+		Assert.True(SpinWait.SpinUntil(() => disconnected, 5000));
+		Assert.Equal(TCPClient.ConnectionState.NotConnected, client.connectState);
+		listener.Stop();
+		client.StartConnect("127.0.0.1", port);
+		Assert.True(SpinWait.SpinUntil(() => client.connectState == TCPClient.ConnectionState.NotConnected, 5000));
+		client.OnDestroy();
 	}
 
 	[Fact]

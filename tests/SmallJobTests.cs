@@ -32,8 +32,13 @@ public class SmallJobTests
 		GameObject title = new GameObject("TiedTitle");
 		Text text = title.AddComponent<Text>();
 		title.AddComponent<LanguagesText>().Key = "tied";
+		GameObject unkeyed = new GameObject("UnkeyedTitle");
+		Text unkeyedText = unkeyed.AddComponent<Text>();
+		unkeyedText.text = "tied";
+		unkeyed.AddComponent<LanguagesText>().Key = string.Empty;
 		Engine.RunFrame(0.1f);
 		Assert.Equal(tied, text.text);
+		Assert.Equal(tied, unkeyedText.text);
 		Environment.SetEnvironmentVariable("LANG", systemLang);
 		LanguagesText.languages = null;
 	}

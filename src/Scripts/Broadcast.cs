@@ -13,7 +13,7 @@ public class Broadcast
 	{
 		foreach (GameObject gameObject in Object.FindObjectsOfType<GameObject>())
 		{
-			gameObject.SendMessage(message, param);
+			gameObject.SendMessage(message, param, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 }

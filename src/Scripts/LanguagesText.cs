@@ -23,7 +23,7 @@ public class LanguagesText : MonoBehaviour {
         }
         initialize();
         string key = this.Key;
-        if(key == null)
+        if(string.IsNullOrEmpty(key))
         {
             key = Text.text;
         }

@@ -184,9 +184,12 @@ public class NetworkRuleController : RuleController
     {
         if (IsNetworkGame())
         {
-            HidePopupAll();
-            Lose();
-            networkPlayerClient.SendRequstRestart();
+            if (this.gameStatus == GameStatus.GamePlaying)
+            {
+                HidePopupAll();
+                Lose();
+                networkPlayerClient.SendRequstRestart();
+            }
         }
         else
         {

@@ -9,6 +9,8 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)]
 	public class SerializeField : Attribute { }
 
+	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+
 	public class Object
 	{
 		public string name;
@@ -139,7 +141,8 @@ namespace UnityEngine
 		}
 
 		// Calls the method of that name, with the argument where it takes one, on every component.
-		public void SendMessage(string methodName, object value)
+		// The stand-in logs nothing for a missing receiver, whatever the options.
+		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			foreach (Component component in components.ToArray())
 			{

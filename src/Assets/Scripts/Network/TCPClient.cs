@@ -32,6 +32,7 @@ public class TCPClient : MonoBehaviour
 	
 	public void StartConnect(string ip, int port) {
 		m_clientSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+		connectState = ConnectionState.AttemptingConnect;
 		try {
 			IAsyncResult result = m_clientSocket.BeginConnect( ip, port, new AsyncCallback(EndConnect), null);
 			bool success = result.AsyncWaitHandle.WaitOne(TimeSpan.FromSeconds(10) );
@@ -43,11 +44,9 @@ public class TCPClient : MonoBehaviour
 
 		}
 		catch ( Exception e) {
+			connectState = ConnectionState.NotConnected;
 			Debug.LogError( string.Format("Client exception on beginconnect: {0}", e.Message));
 		}
-
-
-		connectState = ConnectionState.AttemptingConnect;
 	}
 	
 	void EndConnect(IAsyncResult iar) {
@@ -61,6 +60,7 @@ public class TCPClient : MonoBehaviour
 			Debug.Log ("Connected");
 		}
 		catch (Exception e) {
+			connectState = ConnectionState.NotConnected;
 			Debug.LogError(string.Format("Client exception on endconnect: {0}", e.Message));
 		}
 	}
@@ -82,6 +82,8 @@ public class TCPClient : MonoBehaviour
 			}
 		}
 		catch (Exception e) {
+			connectState = ConnectionState.NotConnected;
+			DisConnectionDelegate();
 			Debug.LogError(string.Format("Client exception on endreceive: {0}", e.Message));
 		}
 	}

@@ -86,6 +86,7 @@ public class RuleController : CommandBehaviour {
 	protected void Reset(){
 		
 		turnIndex = -1;
+		notPut = -1;
 		this.firstPlayerType = null;
 		this.boardController.removeAllHint ();
 		this.boardController.removeAllChip ();
