@@ -35,7 +35,7 @@ public class BoardController : MonoBehaviour
 		}
 		foreach (Container container in containerList)
 		{
-			Container[] proximity = new Container[BOARD_SIZE];
+			Container[] proximity = new Container[Container.GetDirectionList().Length];
 			foreach (Container.DIRECTION direction in Container.GetDirectionList())
 			{
 				int[] position = Container.GetDirectionPositon(direction);

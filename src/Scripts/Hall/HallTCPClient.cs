@@ -88,7 +88,7 @@ public class HallTCPClient : TCPClient
 		byte[] loseByte = BitConverter.GetBytes(lose);
 		byte[] nationByte = Encoding.UTF8.GetBytes(nation);
 		byte[] sendBytes = new byte[45];
-		sendBytes[0] = 0;
+		sendBytes[0] = TCPServer.TCP_TO_SERVER_MEMBER_INFO;
 		Buffer.BlockCopy(nicknameByte, 0, sendBytes, 1, nicknameByte.Length);
 		Buffer.BlockCopy(gradeByte, 0, sendBytes, 31, gradeByte.Length);
 		Buffer.BlockCopy(winByte, 0, sendBytes, 35, gradeByte.Length);

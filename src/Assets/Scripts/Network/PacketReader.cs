@@ -35,7 +35,7 @@ public class PacketReader{
 			readPacket(splitBytes(byteList, 2, byteList[1]));
 			
 			index = -1;
-		}else if (index >= byteList.Length - 1 || (index > 1 && index > byteList[1] + 1) || (b != 0 && index == 0)) {
+		}else if (index >= byteList.Length - 1 || (index > 1 && index > byteList[1] + 1) || (b != START_BYTE && index == 0)) {
 			index = -1;
 		}
 	}

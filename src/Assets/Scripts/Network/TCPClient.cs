@@ -20,7 +20,7 @@ public class TCPClient : MonoBehaviour
 	public ConnectionState connectState;
 
 	private Socket m_clientSocket;
-	private byte[] m_readBuffer = new byte[255];//0xff
+	private byte[] m_readBuffer = new byte[PacketReader.BYTE_MAX_LENGTH];
 
 	PacketReader packetReader = new PacketReader ();
 

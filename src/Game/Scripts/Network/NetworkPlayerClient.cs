@@ -60,7 +60,7 @@ public class NetworkPlayerClient : TCPClient
 	{
 		byte[] roomdIdByte = Encoding.UTF8.GetBytes(roomId);
 		byte[] sendBytes = new byte[45];
-		sendBytes[0] = 0;
+		sendBytes[0] = TCPServer.TCP_TO_SERVER_G_ROOM_INFO;
 		Buffer.BlockCopy(roomdIdByte, 0, sendBytes, 1, roomdIdByte.Length);
 		
 		SendReply(sendBytes, sendBytes.Length);

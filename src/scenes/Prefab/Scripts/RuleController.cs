@@ -187,8 +187,8 @@ public class RuleController : CommandBehaviour {
 	}
 	public void CallTwoPlayer(){
 		this.GameStartPopup.SetActive (false);
-		this.ChoiceColor(Chip.TYPE.BLACK,0);
-		this.ChoiceColor(Chip.TYPE.WHITE,0);
+		this.ChoiceColor(Chip.TYPE.BLACK,PlayerFactory.USER_PLAYER);
+		this.ChoiceColor(Chip.TYPE.WHITE,PlayerFactory.USER_PLAYER);
 		this.GameStartPopup.SetActive (false);
 
 		Broadcast.Call (BroadcastMessageKey.MESSAGE_GAME_READY, null);
@@ -197,14 +197,14 @@ public class RuleController : CommandBehaviour {
 		});
 	}
 	public void CallChoiceColorBlack(){
-		this.ChoiceColor (Chip.TYPE.BLACK,0);
+		this.ChoiceColor (Chip.TYPE.BLACK,PlayerFactory.USER_PLAYER);
 		this.PlayerColorPopup.SetActive (false);
 		this.playerCameraController.SetDestination (PlayerCameraController.DESTINATION.SELECT_COLOR_ROTATION,delegate() {
 			this.LevelPopup.SetActive(true);
 		});
 	}
 	public void CallChoiceColorWhite(){
-		this.ChoiceColor (Chip.TYPE.WHITE,0);
+		this.ChoiceColor (Chip.TYPE.WHITE,PlayerFactory.USER_PLAYER);
 		this.PlayerColorPopup.SetActive (false);
 		this.playerCameraController.SetDestination (PlayerCameraController.DESTINATION.SELECT_COLOR_ROTATION,delegate() {
 			this.LevelPopup.SetActive(true);
@@ -223,13 +223,13 @@ public class RuleController : CommandBehaviour {
 		return player;
 	}
 	public void CallChoiceEasy(){
-		ChoiceLevel (1);
+		ChoiceLevel (PlayerFactory.EASY_COMPUTER);
 	}
 	public void CallChoiceMedium(){
-		ChoiceLevel(2);
+		ChoiceLevel(PlayerFactory.MEDIUM_COMPUTER);
 	}
 	public void CallChoiceHard(){
-		ChoiceLevel(3);
+		ChoiceLevel(PlayerFactory.HARD_COMPUTER);
 	}
 	public void CallNetworkPopup(){
 		NetworkPopup.SetActive (true);
