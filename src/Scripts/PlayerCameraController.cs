@@ -90,9 +90,11 @@ public class PlayerCameraController : MonoBehaviour {
     private IEnumerator DoGameStartPosition()
     {
         yield return new WaitForSeconds(1f);
-        Vector3 position = new Vector3(0.43f, 1.33f, 1.75f);        Vector3 rotate = new Vector3(75f, 270f, 0f);
+        Vector3 position = new Vector3(0.43f, 1.33f, 1.75f);
+        Vector3 rotate = new Vector3(75f, 270f, 0f);
         float elapsedTime = 0;
-        float time = 1f;        Vector3 startingPosition = transform.localPosition;
+        float time = 1f;
+        Vector3 startingPosition = transform.localPosition;
         Quaternion startingRotation = transform.rotation;
         Quaternion targetRotation = Quaternion.Euler(rotate);
         while (elapsedTime < time)
