@@ -12,19 +12,19 @@ public class PlayerFactory {
         switch (key)
         {
             case USER_PLAYER:
-                player = gameObject.AddComponent<UserPlayer>() as Player;
+                player = gameObject.AddComponent<UserPlayer>();
                 break;
             case EASY_COMPUTER:
-                player = gameObject.AddComponent<EasyComputerPlayer>() as Player;
+                player = gameObject.AddComponent<EasyComputerPlayer>();
                 break;
             case MEDIUM_COMPUTER:
-                player = gameObject.AddComponent<MediumComputerPlayer>() as Player;
+                player = gameObject.AddComponent<MediumComputerPlayer>();
                 break;
             case HARD_COMPUTER:
-                player = gameObject.AddComponent<HardComputerPlayer>() as Player;
+                player = gameObject.AddComponent<HardComputerPlayer>();
                 break;
             case NETWORK_PLAYER:
-                player = gameObject.AddComponent<NetworkPlayer>() as Player;
+                player = gameObject.AddComponent<NetworkPlayer>();
                 break;
         }
         return player;

@@ -143,7 +143,7 @@ public class TCPClient : MonoBehaviour
 		if ( loopTo < 1 )
 			loopTo = msg.Length;
 		for (int i = 0; i < loopTo; i ++) {
-			result += ((i>0)? ",":string.Empty) + string.Format("{0} ",(byte)msg[i]);
+			result += ((i>0)? ",":string.Empty) + string.Format("{0} ",msg[i]);
 		}
 		return result;
 	}

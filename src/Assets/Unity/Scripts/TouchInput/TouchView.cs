@@ -39,7 +39,7 @@ namespace TouchInput {
 		public bool HitTest(Vector3 vector3)
 		{
 			RaycastHit hit = new RaycastHit();
-			bool isHit = Physics.Raycast(Camera.main.ScreenPointToRay(vector3), out hit);
+			Physics.Raycast(Camera.main.ScreenPointToRay(vector3), out hit);
 			if(hit.transform && hit.transform.gameObject==this.gameObject){
 				return true;
 			}
